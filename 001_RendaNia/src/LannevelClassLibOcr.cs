@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using Tesseract;
+
+namespace RendaNia {
+    public class LannevelClassLibOcr {
+        public static void ImgOcr(string xcFile) {
+            // Base name and extension split at the last dot; a path with no dot makes LastIndexOf
+            // return -1 and Substring throw. "scan.v2.png" gives "scan.v2".
+            string fnGlavni = xcFile.Substring(0, xcFile.LastIndexOf("."));
+            string ekGlavni = xcFile.Substring(xcFile.LastIndexOf(".") + 1);
+
+            // Built with AUTO_OSD, then switched to AUTO before recognition.
+            TessBaseAPI ocr = new TessBaseAPI("./TessData", "eng+srp_latin", OcrEngineMode.TESSERACT_ONLY, PageSegmentationMode.AUTO_OSD);
+            ocr.SetPageSegMode(PageSegmentationMode.AUTO);
+            ocr.SetImage(xcFile);
+            ocr.Recognize();
+
+            ResultIterator iterator = ocr.GetIterator();
+            string tekst = "";
+            PageIteratorLevel nivo = PageIteratorLevel.RIL_TEXTLINE;
+            // Runs once before Next is checked, so the first line is always read.
+            do {
+                tekst = tekst + iterator.GetUTF8Text(nivo) + "\r\n";
+            } while (iterator.Next(nivo));
+
+            StreamWriter txtWriter = File.CreateText(fnGlavni + ".txt");
+            txtWriter.Write(tekst);
+            txtWriter.Close();
+
+            ocr.SetInputName(xcFile);
+            // Renderer appends its own extension to the base name, so the PDF sits beside the
+            // image and the .txt.
+            PdfRenderer pdfRenderer = new PdfRenderer(fnGlavni, "./TessData", false);
+            pdfRenderer.BeginDocument("Skenirani dokument");
+            pdfRenderer.AddImage(ocr);
+            pdfRenderer.EndDocument();
+
+            iterator.Dispose();
+            txtWriter.Dispose();
+            pdfRenderer.Dispose();
+            ocr.Dispose();
+            iterator = null;
+            txtWriter = null;
+            ocr = null;
+        }
+    }
+}
