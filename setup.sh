@@ -4,7 +4,7 @@
 set -e
 cd "$(dirname "$0")"
 apt-get update
-apt-get install -y mono-devel xvfb tesseract-ocr tesseract-ocr-eng tesseract-ocr-chi-sim tesseract-ocr-srp-latn
+apt-get install -y gcc mono-devel xvfb tesseract-ocr tesseract-ocr-eng tesseract-ocr-chi-sim tesseract-ocr-srp-latn
 if [ ! -f TessData/eng.traineddata ]; then
     tmp=$(mktemp -d)
     (cd "$tmp" && npm pack @tesseract.js-data/eng@1.0.0 && tar xzf tesseract.js-data-eng-1.0.0.tgz)
