@@ -32,8 +32,6 @@ namespace Tests
 
         private static SnippingTool SelectionForm() => Application.OpenForms.OfType<SnippingTool>().SingleOrDefault();
 
-        private static void PressEscape(Form form) => Deliver(form, 0x0100, (int)Keys.Escape, 0);
-
         [Fact]
         public void ParseTextReadsTheImage()
         {
@@ -77,7 +75,7 @@ namespace Tests
                 Deliver(tools, 0x0312, id, ((int)Keys.W << 16) | (int)CtrlShift);
 
                 Assert.True(SnippingTool.mIsCapturing);
-                PressEscape(SelectionForm());
+                Deliver(SelectionForm(), 0x0100, (int)Keys.Escape, 0);
                 Assert.True(cancelled);
                 Assert.Null(SelectionForm());
             }
