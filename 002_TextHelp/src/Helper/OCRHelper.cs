@@ -66,8 +66,7 @@ namespace TextHelp.Helper
                 ProcessStartInfo info = new ProcessStartInfo();
                 info.WorkingDirectory = tesseractPath;
                 info.WindowStyle = ProcessWindowStyle.Hidden;
-                // Output and error are redirected but never read, so a tool that writes a lot of
-                // output could stall before exiting.
+                // Output and error are redirected and read in the background, then dropped.
                 info.RedirectStandardOutput = true;
                 info.RedirectStandardError = true;
                 info.UseShellExecute = false;
@@ -78,7 +77,9 @@ namespace TextHelp.Helper
                 info.Arguments = "\"" + fileIn + "\" \"" + fileOut + "\" --oem 1  -l " + string.Join("+", lang);
 
 
-                var p = Process.Start(info);
+                using var p = Process.Start(info);
+                p.BeginOutputReadLine();
+                p.BeginErrorReadLine();
                 p.WaitForExit();
 
                 // A non-zero exit code throws, but the finally block still deletes both temp
