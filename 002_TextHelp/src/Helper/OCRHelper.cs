@@ -24,7 +24,7 @@ namespace TextHelp.Helper
         /// <summary>
         /// Tesseract is expected in a folder next to the running assembly.
         /// </summary>
-        private string tesseractPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\tesseract-master.1153");
+        private string tesseractPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "tesseract-master.1153");
 
         public OCRHelper()
         {
@@ -44,13 +44,13 @@ namespace TextHelp.Helper
 
         public string ParseText(Image imageFile)
         {
-            return ParseTextAsync(tesseractPath, ImageToByteArray(imageFile),Lang);
+            return RunTesseract(tesseractPath, ImageToByteArray(imageFile),Lang);
         }
 
         /// <summary>
-        /// Despite the name, this method is synchronous and blocks until tesseract.exe exits.
+        /// Blocks until tesseract.exe exits.
         /// </summary>
-        private string ParseTextAsync(string tesseractPath,byte[] imageFile, params string[] lang)
+        private string RunTesseract(string tesseractPath,byte[] imageFile, params string[] lang)
         {
             var text = string.Empty;
 
