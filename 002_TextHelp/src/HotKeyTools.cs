@@ -63,7 +63,7 @@ namespace TextHelp
             mHotkeys["word"].KeyCode = Keys.D;
             mHotkeys["word"].Shift = true;
             mHotkeys["word"].Control = true;
-            mHotkeys["word"].Pressed += HotKeyTools_Pressed;
+            mHotkeys["word"].Pressed += Hk_Word_OnPressed;
 
             if (!mHotkeys["word"].GetCanRegister(this))
             {
@@ -79,7 +79,7 @@ namespace TextHelp
             RegisterWordCapture();
         }
 
-        private void HotKeyTools_Pressed(object sender, HandledEventArgs e)
+        private void Hk_Word_OnPressed(object sender, HandledEventArgs e)
         {
             if (string.IsNullOrEmpty(Clipboard.GetText())) return;
         }
