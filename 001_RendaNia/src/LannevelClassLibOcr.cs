@@ -5,10 +5,9 @@ using Tesseract;
 namespace RendaNia {
     public class LannevelClassLibOcr {
         public static void ImgOcr(string xcFile) {
-            // Base name and extension split at the file name's last dot: "scan.v2.png" gives
-            // "scan.v2", and a name with no dot is its own base name.
+            // Base name: the file name cut at its last dot, so "scan.v2.png" gives "scan.v2", and a
+            // name with no dot is its own base name.
             string fnGlavni = Path.Combine(Path.GetDirectoryName(xcFile), Path.GetFileNameWithoutExtension(xcFile));
-            string ekGlavni = Path.GetExtension(xcFile).TrimStart('.');
 
             // Built with AUTO_OSD, then switched to AUTO before recognition.
             TessBaseAPI ocr = new TessBaseAPI("./TessData", "eng+srp_latin", OcrEngineMode.TESSERACT_ONLY, PageSegmentationMode.AUTO_OSD);
@@ -44,9 +43,6 @@ namespace RendaNia {
                 txtWriter?.Dispose();
                 pdfRenderer?.Dispose();
                 ocr.Dispose();
-                iterator = null;
-                txtWriter = null;
-                ocr = null;
             }
         }
     }
